@@ -19,7 +19,14 @@ namespace Viewer
         [STAThread]
         static void Main(string[] args)
         {
-            ConfigurationManager.AppSettings.Set("EnableWindowsFormsHighDpiAutoResizing", "true");
+            try
+            {
+                ConfigurationManager.AppSettings.Set("EnableWindowsFormsHighDpiAutoResizing", "true");
+            }
+            catch (NotSupportedException)
+            {
+                // Mono keeps appSettings read-only; the value only tunes high-DPI scaling.
+            }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Config.PreviewSettings.ShowInTaskbar = true;
