@@ -95,7 +95,7 @@ namespace Viewer
             }
         }
 
-        static string SerializeToString(PrinterSettings printerSettings)
+        internal static string SerializeToString(PrinterSettings printerSettings)
         {
             BinaryFormatter formatter = new BinaryFormatter();
             using (MemoryStream stream = new MemoryStream())

@@ -6,6 +6,7 @@ using FastReport.Forms;
 using FastReport.Utils;
 using System.ComponentModel;
 using System.Drawing.Printing;
+using System.Runtime.Serialization;
 
 namespace Viewer
 {
@@ -73,9 +74,17 @@ namespace Viewer
                 // The combo box is filled in InstalledPrinters order (see Load), so the selected
                 // index maps directly to a printer name.
                 PrinterSettings.PrinterName = PrinterSettings.InstalledPrinters[cbxPrinter.SelectedIndex];
-                // The command carries the printer's index, not its name; picking the third printer
-                // gives index 2.
-                parser["/P"] = new string[] { cbxPrinter.SelectedIndex.ToString() };
+                // The command carries the chosen settings encoded as Program reads them after /P.
+                try
+                {
+                    parser["/P"] = new string[] { Program.SerializeToString(PrinterSettings) };
+                }
+                catch (SerializationException)
+                {
+                    // Mono cannot serialize PrinterSettings; /P alone lets the print dialog pick
+                    // the printer.
+                    parser["/P"] = null;
+                }
             }
             tbResultCommand.Text = parser.ToString();
         }

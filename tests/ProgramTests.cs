@@ -143,8 +143,17 @@ public class ProgramTests
             Assert.Equal(PrinterSettings.InstalledPrinters.Cast<string>(), printers.Items.Cast<string>());
             Assert.Equal(0, printers.SelectedIndex);
             Assert.Equal(PrinterSettings.InstalledPrinters[0], dialog.PrinterSettings.PrinterName);
-            Assert.Equal("Viewer.exe report1.fpx report2.fpx ... reportN.fpx /P 0",
-                dialog.Controls.Find("tbResultCommand", true)[0].Text);
+            // The /P value is Program's own encoding of the chosen settings; where the runtime
+            // cannot encode them (Mono), /P stands alone and the print dialog asks.
+            string expected = "Viewer.exe report1.fpx report2.fpx ... reportN.fpx /P";
+            try
+            {
+                expected += " " + Call("SerializeToString", new[] { typeof(PrinterSettings) }, dialog.PrinterSettings);
+            }
+            catch (TargetInvocationException e) when (e.InnerException is SerializationException)
+            {
+            }
+            Assert.Equal(expected, dialog.Controls.Find("tbResultCommand", true)[0].Text);
         }
     }
 
