@@ -107,7 +107,7 @@ namespace Viewer
             // The parser must exist before SelectedIndex is set below, because that assignment
             // raises SelectedIndexChanged, which writes to the parser.
             parser = new CmdParser();
-            parser["null"] = new string[] { "report1.fpx", "report2.fpx", "...", "reportN.fpx" };
+            parser[CmdParser.DEFAULT_KEY] = new string[] { "report1.fpx", "report2.fpx", "...", "reportN.fpx" };
             tbResultCommand.Text = parser.ToString();
             cbxPrinter.Items.Clear();
             foreach (string p in PrinterSettings.InstalledPrinters)
