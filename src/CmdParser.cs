@@ -20,7 +20,7 @@ namespace Viewer
         public CmdParser(string[] args) : this()
         {
             string lastCmd = DEFAULT_KEY;
-            var currentArgs = new System.Collections.Generic.List<string>();
+            var currentArgs = new List<string>();
 
             foreach (string arg in args)
             {
@@ -72,7 +72,7 @@ namespace Viewer
         }
 
         public override string ToString()
-       {
+        {
             // Воссоздаем командную строку из распарсенных команд
             StringBuilder sb = new StringBuilder();
 
