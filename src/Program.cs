@@ -62,11 +62,10 @@ namespace Viewer
                         // settings is shown, so it can be reused with real file names.
                         if (reports == null || reports.Length == 0)
                         {
-                            string set = SerializeToString(printerSettings);
                             CmdParser parser = new CmdParser();
                             // These names only show the user where to put the report files.
                             parser[CmdParser.DEFAULT_KEY] = new[] { "report1.fpx", "report2.fpx", "...", "reportN.fpx" };
-                            parser["/p"] = new string[] { set };
+                            parser["/p"] = new string[] { SerializeToString(printerSettings) };
                             new MessageBoxWithEditorForm { InnerText = parser.ToString() }.ShowDialog();
                             return;
                         }
@@ -117,8 +116,7 @@ namespace Viewer
                 formatter.Binder = new PrinterSettingsBinder();
                 using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(printerSettings)))
                 {
-                    object obj = formatter.Deserialize(stream);
-                    return (PrinterSettings)obj;
+                    return (PrinterSettings)formatter.Deserialize(stream);
                 }
             }
             catch (Exception)
